@@ -1,0 +1,6 @@
+using EsriSlWkt.Converters.WellKnownBinary;
+using ESRI.ArcGIS.Client.Geometry;
+
+namespace EsriSlWkt.Converters.WellKnownBinary
+{
+}
