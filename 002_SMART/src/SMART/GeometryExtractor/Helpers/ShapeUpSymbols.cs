@@ -5,6 +5,7 @@ using ESRI.ArcGIS.Client.Geometry;
 using ESRI.ArcGIS.Client.Symbols;
 using System.Windows;
 using System.Windows.Media;
+using Geometry = ESRI.ArcGIS.Client.Geometry.Geometry;
 
 namespace SMART.GeometryExtractor.Helpers
 {

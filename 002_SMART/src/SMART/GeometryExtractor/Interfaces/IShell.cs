@@ -1,0 +1,9 @@
+namespace SMART.GeometryExtractor.Interfaces
+{
+    /// <summary>
+    /// The main window's view model, as the start resolves it.
+    /// </summary>
+    public interface IShell
+    {
+    }
+}

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using Caliburn.Micro;
+using NUnit.Framework;
+using SMART.GeometryExtractor.Extensions;
+
+namespace ShapeUp.CoreTests
+{
+    public class ActionRescueTests
+    {
+        public class Target
+        {
+            public Exception Rescued;
+
+            public void Throw()
+            {
+                throw new InvalidOperationException("now");
+            }
+
+            public IEnumerable<IResult> FailLater()
+            {
+                yield return new FailingResult();
+            }
+
+            public bool Rescue(Exception ex)
+            {
+                Rescued = ex;
+                return true;
+            }
+        }
+
+        public class TargetWithoutRescue
+        {
+            public void Throw()
+            {
+                throw new InvalidOperationException("now");
+            }
+        }
+
+        private class FailingResult : IResult
+        {
+            public event EventHandler<ResultCompletionEventArgs> Completed = delegate { };
+
+            public void Execute(ActionExecutionContext context)
+            {
+                Completed(this, new ResultCompletionEventArgs { Error = new InvalidOperationException("later") });
+            }
+        }
+
+        private static void Invoke(object target, string method)
+        {
+            ActionMessage.InvokeAction(new ActionExecutionContext { Target = target, Method = target.GetType().GetMethod(method) });
+        }
+
+        [SetUp]
+        public void Initialize()
+        {
+            ActionRescue.Initialize();
+        }
+
+        [Test]
+        public void ThrowingAction_ReachesRescue()
+        {
+            var target = new Target();
+
+            Invoke(target, "Throw");
+
+            Assert.AreEqual("now", target.Rescued.GetBaseException().Message);
+        }
+
+        [Test]
+        public void CoroutineError_ReachesRescue()
+        {
+            var target = new Target();
+
+            Invoke(target, "FailLater");
+
+            Assert.AreEqual("later", target.Rescued.Message);
+        }
+
+        [Test]
+        public void WithoutRescue_ExceptionIsThrownOn()
+        {
+            var ex = Assert.Catch(() => Invoke(new TargetWithoutRescue(), "Throw"));
+
+            Assert.AreEqual("now", ex.GetBaseException().Message);
+        }
+    }
+}
