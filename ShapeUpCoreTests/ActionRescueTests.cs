@@ -11,6 +11,11 @@ namespace ShapeUp.CoreTests
         public class Target
         {
             public Exception Rescued;
+            public int RescueCount;
+
+            public void Succeed()
+            {
+            }
 
             public void Throw()
             {
@@ -25,6 +30,7 @@ namespace ShapeUp.CoreTests
             public bool Rescue(Exception ex)
             {
                 Rescued = ex;
+                RescueCount++;
                 return true;
             }
         }
@@ -69,13 +75,15 @@ namespace ShapeUp.CoreTests
         }
 
         [Test]
-        public void CoroutineError_ReachesRescue()
+        public void CoroutineError_ReachesRescueOnce()
         {
             var target = new Target();
 
+            Invoke(target, "Succeed");
             Invoke(target, "FailLater");
 
             Assert.AreEqual("later", target.Rescued.Message);
+            Assert.AreEqual(1, target.RescueCount);
         }
 
         [Test]

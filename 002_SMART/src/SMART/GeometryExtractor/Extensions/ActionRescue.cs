@@ -31,6 +31,8 @@ namespace SMART.GeometryExtractor.Extensions
                 // A single IResult is wrapped in an array so it runs through the same coroutine
                 // path as a sequence.
                 if(actionResult is IResult) actionResult = new[] {actionResult as IResult};
+                // Only a coroutine completes, so only a coroutine may leave a handler behind.
+                if (!(actionResult is IEnumerable<IResult>) && !(actionResult is IEnumerator<IResult>)) return;
 
                 // Catch async errors to use the Rescue 
                 EventHandler<ResultCompletionEventArgs> completionHandler = null;
