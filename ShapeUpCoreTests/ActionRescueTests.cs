@@ -12,6 +12,7 @@ namespace ShapeUp.CoreTests
         {
             public Exception Rescued;
             public int RescueCount;
+            public PendingResult Pending = new PendingResult();
 
             public void Succeed()
             {
@@ -25,6 +26,11 @@ namespace ShapeUp.CoreTests
             public IEnumerable<IResult> FailLater()
             {
                 yield return new FailingResult();
+            }
+
+            public IEnumerable<IResult> FailWhenTold()
+            {
+                yield return Pending;
             }
 
             public bool Rescue(Exception ex)
@@ -50,6 +56,20 @@ namespace ShapeUp.CoreTests
             public void Execute(ActionExecutionContext context)
             {
                 Completed(this, new ResultCompletionEventArgs { Error = new InvalidOperationException("later") });
+            }
+        }
+
+        public class PendingResult : IResult
+        {
+            public event EventHandler<ResultCompletionEventArgs> Completed = delegate { };
+
+            public void Execute(ActionExecutionContext context)
+            {
+            }
+
+            public void Fail()
+            {
+                Completed(this, new ResultCompletionEventArgs { Error = new InvalidOperationException("told") });
             }
         }
 
@@ -84,6 +104,21 @@ namespace ShapeUp.CoreTests
 
             Assert.AreEqual("later", target.Rescued.Message);
             Assert.AreEqual(1, target.RescueCount);
+        }
+
+        [Test]
+        public void ConcurrentCoroutines_EachErrorReachesItsOwnTarget()
+        {
+            var waiting = new Target();
+            var failing = new Target();
+
+            Invoke(waiting, "FailWhenTold");
+            Invoke(failing, "FailLater");
+            Assert.AreEqual(0, waiting.RescueCount);
+
+            waiting.Pending.Fail();
+            Assert.AreEqual("told", waiting.Rescued.Message);
+            Assert.AreEqual(1, failing.RescueCount);
         }
 
         [Test]

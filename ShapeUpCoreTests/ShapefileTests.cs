@@ -22,7 +22,8 @@ namespace ShapeUp.CoreTests
     }
 
     /// <summary>
-    /// Two adjacent one-degree squares in EPSG:4326, read and picked as ShellViewModel does.
+    /// Two adjacent one-degree squares and a record with no shape in EPSG:4326, read and picked as
+    /// ShellViewModel does.
     /// </summary>
     public class ShapefileTests
     {
@@ -47,6 +48,7 @@ namespace ShapeUp.CoreTests
         {
             var graphics = Load(SquaresPath).Graphics.ToList();
 
+            // The record with no shape is left out.
             Assert.AreEqual(2, graphics.Count);
             var square = (Polygon)graphics[0].Geometry;
             Assert.AreEqual(111319.49, square.Extent.XMax, 0.01);
@@ -60,6 +62,20 @@ namespace ShapeUp.CoreTests
             var loader = Load("");
 
             Assert.Throws<ArgumentNullException>(() => loader.Graphics.ToList());
+        }
+
+        [Test]
+        public void Load_WithoutProjection_FailsWhenGraphicsAreRead()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+            Directory.CreateDirectory(folder);
+            foreach (string extension in new[] { ".shp", ".shx", ".dbf" })
+                File.Copy(Path.ChangeExtension(SquaresPath, extension), Path.Combine(folder, "squares" + extension));
+
+            var loader = Load(Path.Combine(folder, "squares.shp"));
+
+            Assert.Throws<OgrException>(() => loader.Graphics.ToList());
+            Directory.Delete(folder, true);
         }
 
         [Test]

@@ -31,21 +31,16 @@ namespace SMART.GeometryExtractor.Extensions
                 // A single IResult is wrapped in an array so it runs through the same coroutine
                 // path as a sequence.
                 if(actionResult is IResult) actionResult = new[] {actionResult as IResult};
-                // Only a coroutine completes, so only a coroutine may leave a handler behind.
-                if (!(actionResult is IEnumerable<IResult>) && !(actionResult is IEnumerator<IResult>)) return;
 
                 // Catch async errors to use the Rescue 
-                EventHandler<ResultCompletionEventArgs> completionHandler = null;
-                // Coroutine.Completed is static, so the handler unsubscribes itself after its
-                // first completion to avoid firing for later actions.
-                completionHandler = (o, e) => {
+                // The handler is handed to this coroutine alone, as Coroutine.Completed is static and
+                // fires for every coroutine.
+                EventHandler<ResultCompletionEventArgs> completionHandler = (o, e) => {
                     if (e.Error != null) TryInvokeRescue(context.Target, e.Error);
-                    Coroutine.Completed -= completionHandler;
                 };
-                Coroutine.Completed += completionHandler;
 
-                if (actionResult is IEnumerable<IResult>) Coroutine.BeginExecute(((IEnumerable<IResult>)actionResult).GetEnumerator(), context, null);
-                else if (actionResult is IEnumerator<IResult>) Coroutine.BeginExecute((IEnumerator<IResult>)actionResult, context, null);
+                if (actionResult is IEnumerable<IResult>) Coroutine.BeginExecute(((IEnumerable<IResult>)actionResult).GetEnumerator(), context, completionHandler);
+                else if (actionResult is IEnumerator<IResult>) Coroutine.BeginExecute((IEnumerator<IResult>)actionResult, context, completionHandler);
             };
 
         }

@@ -67,12 +67,15 @@ namespace SMART.GeometryExtractor.Helpers
 								continue;
 							}
 
+							// A record with no shape is left out.
+							if (null == f.GetGeometryRef()) continue;
+
 							// The geometry is cloned because the reference belongs to the feature,
 							// which is disposed at the end of this block; the clone is transformed
 							// so the feature itself is left unchanged.
 							using (var g = f.GetGeometryRef().Clone())
 							{
-								g.TransformTo(destSpatRef);
+								OgrException.Check(g.TransformTo(destSpatRef));
 								yield return new Graphic {Geometry = g.ToEsri()};
 							}
 						}

@@ -178,16 +178,20 @@ namespace SMART.GeometryExtractor.ViewModels {
             {
                 WKT = DelayGenerationWktPlaceholder;
                 UnionedVertexCount = null;
+                InvalidSelected = Graphics.Selection().Geometries().Any(g => !g.IsValid());
             }
             else
                 GenerateWkt();
         }
 
         private void NetworkChange_NetworkAvailabilityChanged(object sender, NetworkAvailabilityEventArgs args) {
-            if (args.IsAvailable)
-                AddBasemapLayer();
-            else
-                RemoveBasemapLayer();
+            // The event comes on a background thread, so the map's layers are changed on the UI thread.
+            Application.Current.Dispatcher.BeginInvoke(new System.Action(() => {
+                if (args.IsAvailable)
+                    AddBasemapLayer();
+                else
+                    RemoveBasemapLayer();
+            }));
         }
 
         private void AddBasemapLayer() {
