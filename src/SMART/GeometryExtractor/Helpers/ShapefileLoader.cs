@@ -45,8 +45,8 @@ namespace SMART.GeometryExtractor.Helpers
 		{
 			if (string.IsNullOrEmpty(_path)) throw new ArgumentNullException();
 
-			// Second argument 0 opens the data source read-only; only the first layer is read.
-			using (var ds = Ogr.Open(_path, 0))
+			// The data source is opened read-only; only the first layer is read.
+			using (var ds = Ogr.Open(_path, NoUpdate))
 			using (var layer = ds.GetLayerByIndex(0))
 			{
 				bool hasFeatures = true;
