@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using ESRI.ArcGIS.Client;
 using ESRI.ArcGIS.Client.Geometry;
@@ -42,7 +43,7 @@ namespace SMART.GeometryExtractor.Extensions
             g.SetSelected(!g.Selected);
         }
 
-        public static Envelope CombinedExtent(this System.Collections.Generic.IEnumerable<Graphic> graphics)
+        public static Envelope CombinedExtent(this IEnumerable<Graphic> graphics)
         {
             if (graphics == null)
             {
@@ -53,18 +54,18 @@ namespace SMART.GeometryExtractor.Extensions
             return graphics.Select(g => g.Geometry.Extent).Aggregate((e1, e2) => e1.Union(e2));
         }
 
-        public static System.Collections.Generic.IEnumerable<Graphic> Selection(this System.Collections.Generic.IEnumerable<Graphic> graphics)
+        public static IEnumerable<Graphic> Selection(this IEnumerable<Graphic> graphics)
         {
             return graphics.Where(g => g.Selected);
         }
 
-        public static int NumVertices(this System.Collections.Generic.IEnumerable<Graphic> graphics)
+        public static int NumVertices(this IEnumerable<Graphic> graphics)
         {
             // Sums vertex counts across all graphics; an empty sequence gives 0.
             return graphics.Select(g => g.Geometry.NumVerticies()).Sum();
         }
 
-        public static System.Collections.Generic.IEnumerable<Geometry> Geometries(this System.Collections.Generic.IEnumerable<Graphic> graphics)
+        public static IEnumerable<Geometry> Geometries(this IEnumerable<Graphic> graphics)
         {
             return graphics.Select(g => g.Geometry);
         }

@@ -32,8 +32,7 @@ namespace SMART.GeometryExtractor.Extensions
             // left and right.
             double deltaX = 0.2985821417389691*mapWidth/2;
             double deltaY = 0.2985821417389691*mapHeight/2;
-            Envelope displayExtent = new Envelope(envelope.XMin - deltaX, envelope.YMin - deltaY, envelope.XMax + deltaX, envelope.YMax + deltaY);
-            return displayExtent;
+            return new Envelope(envelope.XMin - deltaX, envelope.YMin - deltaY, envelope.XMax + deltaX, envelope.YMax + deltaY);
         }
 
         /// <summary>
@@ -44,8 +43,7 @@ namespace SMART.GeometryExtractor.Extensions
         {
             double deltaX = 0.2985821417389691 * mapWidth / 2;
             double deltaY = 0.2985821417389691 * mapHeight / 2;
-            Envelope displayExtent = new Envelope(point.X - deltaX, point.Y - deltaY, point.X + deltaX, point.Y + deltaY);
-            return displayExtent;
+            return new Envelope(point.X - deltaX, point.Y - deltaY, point.X + deltaX, point.Y + deltaY);
         }
 
         /// <summary>
@@ -71,7 +69,7 @@ namespace SMART.GeometryExtractor.Extensions
                 if (g != null)
                 {
                     if (g is MapPoint)
-                        map.ZoomTo(GetDisplayExtent(((MapPoint)g), map.ActualHeight, map.ActualWidth));
+                        map.ZoomTo(GetDisplayExtent((MapPoint)g, map.ActualHeight, map.ActualWidth));
                     else
                     {
                         // Adds 30% of the shape's size in total, split evenly; a 100-wide extent

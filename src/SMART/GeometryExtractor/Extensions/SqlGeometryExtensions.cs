@@ -16,15 +16,14 @@ namespace SMART.GeometryExtractor.Extensions
             {
                 return null;
             }
-            if (geoms.Count() == 1)
+            if (count == 1)
             {
                 // A single geometry is returned without MakeValid, unlike the union path.
                 return geoms.Single();
             }
             // Each input is made valid before STUnion, because the union operation fails on
             // invalid geometries.
-            var union = geoms.Select(g => g.MakeValid()).Aggregate((g1, g2) => g1.STUnion(g2));
-            return union;
+            return geoms.Select(g => g.MakeValid()).Aggregate((g1, g2) => g1.STUnion(g2));
         }
     }
 }

@@ -43,7 +43,7 @@ namespace SMART.GeometryExtractor.ViewModels {
         private readonly IWindowManager windowManager;
         private ShapefileLoader _shpLoader;
         private Boolean _invalidSelected;
-        private IEnumerable<ESRI.ArcGIS.Client.Graphic> _innerGraphics;
+        private IEnumerable<Graphic> _innerGraphics;
         private Boolean _isBusy = false;
         private Geometry _zoomGeometry = null;
         private String _wkt = String.Empty;
@@ -67,7 +67,7 @@ namespace SMART.GeometryExtractor.ViewModels {
             WKT = String.Empty;
             InvalidSelected = false;
             // Graphics must never be null, since selection and select-all walk it without a check.
-            Graphics = Enumerable.Empty<ESRI.ArcGIS.Client.Graphic>();
+            Graphics = Enumerable.Empty<Graphic>();
         }
 
         public IContainer Container {
@@ -114,7 +114,7 @@ namespace SMART.GeometryExtractor.ViewModels {
             private set;
         }
 
-        private IEnumerable<ESRI.ArcGIS.Client.Graphic> Graphics {
+        private IEnumerable<Graphic> Graphics {
             get { return _innerGraphics; }
             set {
                 // Guards the invariant that Graphics is never null; an empty sequence stands for
@@ -359,7 +359,7 @@ namespace SMART.GeometryExtractor.ViewModels {
         public IEnumerable<IResult> OpenFileBrowser() {
             OpenFileDialog dialog = new OpenFileDialog();
             dialog.Filter = "Shapefiles (*.shp)|*.shp";
-                dialog.ShowDialog();
+            dialog.ShowDialog();
 
             // A cancelled dialog leaves FileName empty, so nothing is loaded.
             if (!String.IsNullOrEmpty(dialog.FileName))
